@@ -97,6 +97,7 @@ namespace TellaLio
             //////////////
             //TPMT
             setOptionsLBtoAllelePCR(); //Заполняет pcrOptionsListBox значениями A719G и G460A
+            Program.pcrType = 1; // аллельная ПЦР: результаты сохраняются и загружаются как .rsa
 
             updateLayoutsComboBox(); // Обновляет список выбора шаблонов файлов с результатами Allele
             createResultsTable(); // Создает таблицу результатов TPMT
@@ -1175,8 +1176,9 @@ namespace TellaLio
         private void loadResultsButton_Click(object sender, EventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            // Program.pcrType 0 selects the control results folder and .rsc. Any other value
-            // selects the allele folder and .rsa.
+            // The constructor sets Program.pcrType to 1 for this allele program, which selects the
+            // allele folder and .rsa that saveResultsButton_Click writes. 0 would select the
+            // control results folder and .rsc.
             if (Program.pcrType == 0)
             {
                 openFileDialog.InitialDirectory = $"{AppDomain.CurrentDomain.BaseDirectory}SavedResultsControl\\";
