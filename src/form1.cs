@@ -127,13 +127,15 @@ namespace TellaLio
                                           e.ForeColor,
                                           Color.FromArgb(184, 222, 255));//Choose the color
                 e.DrawBackground();
-                e.Graphics.DrawString(lb.Items[e.Index].ToString(), new System.Drawing.Font(boldFont.Families[0], 12, FontStyle.Bold), Brushes.Black, e.Bounds);
+                using (System.Drawing.Font font = new System.Drawing.Font(boldFont.Families[0], 12, FontStyle.Bold))
+                    e.Graphics.DrawString(lb.Items[e.Index].ToString(), font, Brushes.Black, e.Bounds);
             }
 
             else
             {
                 e.DrawBackground();
-                e.Graphics.DrawString(lb.Items[e.Index].ToString(), new System.Drawing.Font(normalFont.Families[0], 12), Brushes.Black, e.Bounds);
+                using (System.Drawing.Font font = new System.Drawing.Font(normalFont.Families[0], 12))
+                    e.Graphics.DrawString(lb.Items[e.Index].ToString(), font, Brushes.Black, e.Bounds);
             }
 
             e.DrawFocusRectangle();//Focus Rectangle
@@ -301,7 +303,8 @@ namespace TellaLio
                     AddSourceForm asf = new AddSourceForm("Переименование образца");
                     asf.sourceNameTB.Text = sourcesListBox.Items[sourcesListBox.SelectedIndex].ToString();
                     asf.moreButton.Hide();
-                    if (asf.ShowDialog() == DialogResult.OK)
+                    // As when adding, an empty name or one already in the list is ignored.
+                    if (asf.ShowDialog() == DialogResult.OK && asf.sourceNameTB.Text != "" && !sourcesListBox.Items.Contains(asf.sourceNameTB.Text))
                     {
                         string newName = asf.sourceNameTB.Text;
                         sourcesListBox.Items[sourcesListBox.SelectedIndex] = newName;
@@ -889,10 +892,11 @@ namespace TellaLio
         /// <summary>
         /// The tooltip of each check or result cell is the text of the comment column just to its
         /// right. Those pairs must stay adjacent, and the comment cell must hold a non-null value.
+        /// Header cells come with row index -1 and are left alone.
         /// </summary>
         private void resultsDGV_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            if (resultsDataGridView.Columns[e.ColumnIndex].Name.Contains("Результат") | resultsDataGridView.Columns[e.ColumnIndex].Name.Contains("Проверка"))
+            if (e.RowIndex >= 0 && (resultsDataGridView.Columns[e.ColumnIndex].Name.Contains("Результат") | resultsDataGridView.Columns[e.ColumnIndex].Name.Contains("Проверка")))
             {
                 DataGridViewCell c = this.resultsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 c.ToolTipText = this.resultsDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex + 1].Value.ToString();
@@ -956,7 +960,8 @@ namespace TellaLio
                 if (((cellRectMin.X + cellRectMin.Width)) > xMax) xMax = cellRectMin.X + cellRectMin.Width;
             }
             Int32 wid = xMax - xMin - 1;
-            Int32 widNeed = TextRenderer.MeasureText("A719G", new Font(semiboldFont.Families[0], 10)).Width;
+            Int32 widNeed;
+            using (Font bandFont = new Font(semiboldFont.Families[0], 10)) widNeed = TextRenderer.MeasureText("A719G", bandFont).Width;
             // Only the A719G band is widened to fit its text, growing leftwards from xMax. With
             // every column of 1–9 hidden, xMax stays 0 and the band ends up at negative x, out of
             // view.
@@ -967,14 +972,14 @@ namespace TellaLio
             }
 
             Rectangle headerRectMaxG = new Rectangle(xMin, 1, wid, 23);
-            e.Graphics.FillRectangle(
-                          new SolidBrush(Color.FromArgb(242, 232, 184))
-                          , headerRectMaxG);
+            using (SolidBrush bandBrush = new SolidBrush(Color.FromArgb(242, 232, 184)))
+                e.Graphics.FillRectangle(bandBrush, headerRectMaxG);
 
-            e.Graphics.DrawString("A719G"
-                                , this.resultsDataGridView.ColumnHeadersDefaultCellStyle.Font
-                                , new SolidBrush(this.resultsDataGridView.ColumnHeadersDefaultCellStyle.ForeColor)
-                                , headerRectMaxG, strFmt);
+            using (SolidBrush textBrush = new SolidBrush(this.resultsDataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
+                e.Graphics.DrawString("A719G"
+                                    , this.resultsDataGridView.ColumnHeadersDefaultCellStyle.Font
+                                    , textBrush
+                                    , headerRectMaxG, strFmt);
 
             ////////////////////
             xMin = 0;
@@ -990,13 +995,14 @@ namespace TellaLio
                 if (((cellRectMin.X + cellRectMin.Width)) > xMax) xMax = cellRectMin.X + cellRectMin.Width;
             }
             Rectangle headerRectMaxQ = new Rectangle(xMin, 1, xMax - xMin - 1, 23);
-            e.Graphics.FillRectangle(
-                      new SolidBrush(Color.FromArgb(242, 205, 184))
-                      , headerRectMaxQ);
-            e.Graphics.DrawString("G460A"
-                                , this.resultsDataGridView.ColumnHeadersDefaultCellStyle.Font
-                                , new SolidBrush(this.resultsDataGridView.ColumnHeadersDefaultCellStyle.ForeColor)
-                                , headerRectMaxQ, strFmt);
+            using (SolidBrush bandBrush = new SolidBrush(Color.FromArgb(242, 205, 184)))
+                e.Graphics.FillRectangle(bandBrush, headerRectMaxQ);
+            using (SolidBrush textBrush = new SolidBrush(this.resultsDataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
+                e.Graphics.DrawString("G460A"
+                                    , this.resultsDataGridView.ColumnHeadersDefaultCellStyle.Font
+                                    , textBrush
+                                    , headerRectMaxQ, strFmt);
+            strFmt.Dispose();
         }
 
         private void collapseTableButton_Click(object sender, EventArgs e)

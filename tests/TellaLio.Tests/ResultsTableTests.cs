@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -38,6 +39,24 @@ namespace TellaLio.Tests
             Assert.Equal(new[] { "9,3", "10,5", "25,3" }, column(1));
             App.Run(() => grid().Sort(grid().Columns[1], ListSortDirection.Ascending));
             Assert.Equal(new[] { "25,3", "10,5", "9,3" }, column(1));
+        }
+
+        /// <summary>
+        /// Windows raises CellFormatting for the column headers with row index -1 when it paints
+        /// them; the rows' check and result cells still take their tooltips from the comments.
+        /// </summary>
+        [Fact]
+        public void HeaderCellsFormatAndRowsGetCommentTooltips()
+        {
+            fill("A", "10,5");
+            App.Run(() =>
+            {
+                MethodInfo raise = typeof(DataGridView).GetMethod("OnCellFormatting", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(DataGridViewCellFormattingEventArgs) }, null);
+                raise.Invoke(grid(), new object[] { new DataGridViewCellFormattingEventArgs(3, -1, "Проверка", typeof(string), grid().ColumnHeadersDefaultCellStyle) });
+                grid().Rows[0].Cells[4].Value = "Комментарий к проверке";
+                Assert.NotNull(grid().Rows[0].Cells[3].FormattedValue);
+                Assert.Equal("Комментарий к проверке", grid().Rows[0].Cells[3].ToolTipText);
+            });
         }
 
         [Fact]
