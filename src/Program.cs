@@ -38,8 +38,7 @@ namespace TellaLio
             // non-null from then on.
             if (Properties.Settings.Default.SavedSolutions == null)
             {
-                System.Collections.Specialized.StringCollection SavedSolutions = new System.Collections.Specialized.StringCollection();
-                Properties.Settings.Default.SavedSolutions = SavedSolutions;
+                Properties.Settings.Default.SavedSolutions = new System.Collections.Specialized.StringCollection();
                 Properties.Settings.Default.Save();
             }
 
@@ -87,7 +86,7 @@ namespace TellaLio
                     while (!streamReader.EndOfStream)
                     {
                         string[] line = streamReader.ReadLine().Split(',');
-                        plateLayout.Add(line[0], (new List<string> { line[1], line[2] }));
+                        plateLayout.Add(line[0], new List<string> { line[1], line[2] });
                     }
                 }
             }
@@ -171,8 +170,7 @@ namespace TellaLio
         public static void setPlatePath(string filePath)
         {
             platePath = filePath;
-            CSVReader myReader = new CSVReader();
-            plateWells = myReader.readFile(platePath);
+            plateWells = myCSVReader.readFile(platePath);
             // Wells missing from the readings are blanked. Content without a comma sets only the
             // source and keeps the old option.
             foreach (string well in plateLayout.Keys)
@@ -219,7 +217,6 @@ namespace TellaLio
                     { "A719G", false },
                     { "G460A", false }
             };
-            optionPatients.Clear();
             // Only these two options are handled. Any other option on a well throws later on the
             // QCs, TO50 or TO100 lookups.
             string[] options = new string[] { "A719G", "G460A" };
