@@ -384,7 +384,7 @@ namespace TellaLio
                         if (jx != 0)
                         {
                             correctInput = true;
-                            result = (float)ix / (float)jx;
+                            result = (float)ix / jx;
                         }
                     }
                 }
@@ -399,7 +399,7 @@ namespace TellaLio
                         if (jx != 0)
                         {
                             correctInput = true;
-                            result = (float)ix / (float)jx;
+                            result = (float)ix / jx;
                         }
                     }
                 }
@@ -572,7 +572,6 @@ namespace TellaLio
             //////////////////////////////// Создаем красиво разлинеенную шахматку 96 плашек
             string[] firstRow = { "", "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11", "12" };
             plateLayoutDataGridView.Rows.Add(firstRow);
-            string newline = Environment.NewLine;
             for (int i = 1; i < rowsNames.Count(); i++)
             {
                 List<string> a = new List<string>();
@@ -597,8 +596,8 @@ namespace TellaLio
             ////////////////////////////// Задаем текст, который не должен не помещаться в ячейку
             string minSizeString = "DRB1*1303";
             // Размеры ячейки (без рамки, 2 пкс)
-            int cellWidth = (plateLayoutDataGridView.Size.Width) / 13;
-            int cellHeight = (plateLayoutDataGridView.Size.Height) / 9;
+            int cellWidth = plateLayoutDataGridView.Size.Width / 13;
+            int cellHeight = plateLayoutDataGridView.Size.Height / 9;
 
             // Ищем максимальный шрифт, который можно использовать и помещающийся в ячейку по ширине и высоте
             float fntSize = 2.5f;
@@ -788,7 +787,7 @@ namespace TellaLio
                     "88,88","88,88","88,88","Положительный(в гомозиготе)","Комментарий"};
             for (int i = 0; i < resultsDataGridView.Columns.Count; i++)
             {
-                int width = TextRenderer.MeasureText((names[i]), new Font(semiboldFont.Families[0], 10)).Width + 25;
+                int width = TextRenderer.MeasureText(names[i], new Font(semiboldFont.Families[0], 10)).Width + 25;
                 resultsDataGridView.Columns[i].Width = width;
                 resultsDataGridView.Columns[i].HeaderCell.Style.Alignment = DataGridViewContentAlignment.BottomCenter;
             }
@@ -816,12 +815,6 @@ namespace TellaLio
             if (results.Count() > 0)
             {
                 resultsDataGridView.Rows.Clear();
-
-                ////// Задаем стили для отображения результатов тестирования
-                DataGridViewCellStyle style1 = new DataGridViewCellStyle();
-                style1.ForeColor = Color.FromArgb(67, 153, 37);
-                DataGridViewCellStyle style2 = new DataGridViewCellStyle();
-                style2.ForeColor = Color.FromArgb(148, 50, 135);
 
                 //////// Заполняем таблицу значениями и задаем цвет шрифта для лучшего отображения
                 int ind = 0;
@@ -957,7 +950,7 @@ namespace TellaLio
                 {
                     if (cellRectMin.X != 0) xMin = cellRectMin.X;
                 }
-                if (((cellRectMin.X + cellRectMin.Width)) > xMax) xMax = cellRectMin.X + cellRectMin.Width;
+                if (cellRectMin.X + cellRectMin.Width > xMax) xMax = cellRectMin.X + cellRectMin.Width;
             }
             Int32 wid = xMax - xMin - 1;
             Int32 widNeed;
@@ -992,7 +985,7 @@ namespace TellaLio
                 {
                     if (cellRectMin.X != 0) xMin = cellRectMin.X;
                 }
-                if (((cellRectMin.X + cellRectMin.Width)) > xMax) xMax = cellRectMin.X + cellRectMin.Width;
+                if (cellRectMin.X + cellRectMin.Width > xMax) xMax = cellRectMin.X + cellRectMin.Width;
             }
             Rectangle headerRectMaxQ = new Rectangle(xMin, 1, xMax - xMin - 1, 23);
             using (SolidBrush bandBrush = new SolidBrush(Color.FromArgb(242, 205, 184)))
