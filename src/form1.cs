@@ -714,7 +714,7 @@ namespace TellaLio
 
             // Scrolling moves the header cells, so the grid is repainted to redraw the gene bands
             // at their new positions.
-            this.resultsDataGridView.Scroll += new System.Windows.Forms.ScrollEventHandler(this.DataGridView1_Scroll);
+            this.resultsDataGridView.Scroll += new System.Windows.Forms.ScrollEventHandler(this.resultsDataGridView_Scroll);
 
             //Доступ к общим параметрам
             var dgvsDefault = resultsDataGridView.DefaultCellStyle;
@@ -896,7 +896,7 @@ namespace TellaLio
             }
         }
 
-        private void DataGridView1_Scroll(object sender, ScrollEventArgs e)
+        private void resultsDataGridView_Scroll(object sender, ScrollEventArgs e)
         {
             resultsDataGridView.Invalidate();
         }
